@@ -39,13 +39,15 @@ public static class Scenes
 
     static void Level00()
     {
-        // Map: the outer walls and two inner ones on the players' blocking layer.
+        // Map: the outer walls and three inner ones on the players' blocking layer. The zombies keep
+        // to the north, beyond the yard wall.
         Wall("WallNorth", 0f, 15.5f, 41f, 1f);
         Wall("WallSouth", 0f, -15.5f, 41f, 1f);
         Wall("WallEast", 20.5f, 0f, 1f, 32f);
         Wall("WallWest", -20.5f, 0f, 1f, 32f);
         Wall("WallYard", 0f, 8f, 14f, 1f);
         Wall("WallHouse", -7f, 0f, 1f, 8f);
+        Wall("WallShed", 0f, 12.5f, 1f, 5f);
 
         Nav2D nav = Place("Nav2D", 0f, 0f).AddComponent<Nav2D>();
         nav.size = new Vector2(40f, 30f);
@@ -137,8 +139,8 @@ public static class Scenes
         zombies.zombieContainer = new GameObject("Zombies").transform;
         zombies.zombiePrefab = zombie;
         zombies.maxZombies = 10;
-        zombies.spawnPoints = new[] { Point("Spawn1", -15f, 12f), Point("Spawn2", 15f, 12f), Point("Spawn3", 15f, -12f), Point("Spawn4", -15f, -12f), Point("Spawn5", 0f, 12f) };
-        zombies.patrolWaypoints = new[] { Point("Waypoint1", -14f, 4f), Point("Waypoint2", 14f, 4f), Point("Waypoint3", 12f, -12f), Point("Waypoint4", -12f, -12f), Point("Waypoint5", 0f, 12f) };
+        zombies.spawnPoints = new[] { Point("Spawn1", -15f, 12f), Point("Spawn2", 15f, 12f), Point("Spawn3", -8f, 13f), Point("Spawn4", 8f, 13f), Point("Spawn5", -3f, 12f) };
+        zombies.patrolWaypoints = new[] { Point("Waypoint1", -16f, 12f), Point("Waypoint2", -5f, 13f), Point("Waypoint3", 5f, 13f), Point("Waypoint4", 16f, 12f) };
 
         new GameObject("VoteManager").AddComponent<VoteManager>();
 
