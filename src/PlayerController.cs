@@ -851,7 +851,7 @@ void UpdateHunger ()
 				break;
 		}
 		
-		Vector2 vector = new Vector2(xMove, yMove);
+		Vector2 vector = new Vector2(xMove, yMove) * (speed / moveTime);
 
 		// Rotation
 		if (vector != Vector2.zero)
