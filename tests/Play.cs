@@ -49,6 +49,31 @@ public class Play
         return Run("wait " + (Singleton<GameManager>.Instance.adventureDuration + Singleton<GameManager>.Instance.adventureRetreatDuration + 4f));
     }
 
+    /// <summary>
+    /// Plays days 1 to 5 with everyone sleeping through the votes and the leader finalising the
+    /// rations at once, up to the final-day intro; player 1 pools Container1's food on day 1, so that the group, passed out
+    /// from hunger by day 3, is not lost early.
+    /// </summary>
+    public string ToFinalDay()
+    {
+        string printed = ToDay1();
+        Teleport(1, 4.5f, 0f);
+        for (int i = 0; i < 8; i++)
+        {
+            printed += Run("press 1 Action1");
+        }
+        Teleport(1, 1f, -1f);
+        for (int day = 1; day <= 5; day++)
+        {
+            printed += ToVote() + Run("press 1 Menu", "press 2 Menu", "press 3 Menu", "press 4 Menu", "wait 0.6");
+            if (day < 5)
+            {
+                printed += Run("wait 3.4", "press 1 Menu", "press 2 Menu", "press 3 Menu", "press 4 Menu", "wait 0.1");
+            }
+        }
+        return printed;
+    }
+
     public static PlayerController Player(int number)
     {
         return PlayerManager.Instance.GetPlayer(number);
