@@ -200,7 +200,8 @@ public static class Scenes
         ui.introDuration = 3f;
         ui.tutorialCanvas = CanvasObject("TutorialCanvas", "Scavenge by day, vote at night. Press MENU or SPACE to begin.");
         ui.adventureCanvas = CanvasObject("AdventureCanvas");
-        ui.adventureTimerText = TextObject("AdventureTimer", ui.adventureCanvas.transform, "");
+        // The states share this timer text for the day, the vote intro and the next-day countdown.
+        ui.adventureTimerText = TextObject("AdventureTimer", CanvasObject("TimerCanvas").transform, "");
         ui.adventureSplitUpPanel = UiObject<Image>("SplitUpPanel", ui.adventureCanvas.transform);
         TextObject("SplitUpText", ui.adventureSplitUpPanel.transform, "Split up and scavenge!");
         ui.adventureSplitUpDuration = 3f;

@@ -50,9 +50,9 @@ public class Play
     }
 
     /// <summary>
-    /// Plays days 1 to 5 with everyone sleeping through the votes and the leader finalising the
-    /// rations at once, up to the final-day intro; player 1 pools Container1's food on day 1, so that the group, passed out
-    /// from hunger by day 3, is not lost early.
+    /// Plays days 1 to 5, up to the final-day intro, with everyone sleeping through the votes and
+    /// the leader finalising the rations at once; player 1 pools Container1's food on day 1, so
+    /// that the group, passed out from hunger by day 3, is not lost early.
     /// </summary>
     public string ToFinalDay()
     {
