@@ -111,7 +111,8 @@ public static class Scenes
         zombie.tag = "Zombie";
         zombie.AddComponent<Animator>();
         zombie.AddComponent<Rigidbody2D>();
-        Box(zombie, 8f, 8f, true);
+        // The trigger that sees players stays within maxChaseDistance, even at its corners.
+        Box(zombie, 6f, 6f, true);
         zombie.AddComponent<NavAgent>().speed = 2f;
         zombie.AddComponent<ZombieAIController>();
         foreach (GameObject prefab in new[] { resourceHud, marker, paint, crate, zombie })

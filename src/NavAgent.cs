@@ -36,7 +36,9 @@ public class NavAgent : MonoBehaviour
     {
         searching = false;
         path = newPath;
-        pathIndex = 0;
+        // The path starts at the node nearest the agent, which a moving agent may already have
+        // passed; going back to it would hold a chase, which searches again every frame, in place.
+        pathIndex = newPath.Length > 1 ? 1 : 0;
         hasPath = success;
 
         if (destination != searchedDestination)
