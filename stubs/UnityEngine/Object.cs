@@ -57,8 +57,6 @@ namespace UnityEngine
 			}
 			return null;
 		}
-
-		public override string ToString() { return name; }
 	}
 
 	public class GameObject : Object
