@@ -39,27 +39,12 @@ namespace UnityEngine
 	{
 		internal static HashSet<KeyValuePair<Collider2D, Collider2D>> touching = new HashSet<KeyValuePair<Collider2D, Collider2D>>();
 
-		static List<Collider2D> Colliders()
-		{
-			List<Collider2D> found = new List<Collider2D>();
-			foreach (GameObject go in Engine.objects)
-			{
-				if (!go.activeInHierarchy) continue;
-				foreach (Component c in go.components)
-				{
-					Collider2D collider = c as Collider2D;
-					if (collider != null && collider.enabled) found.Add(collider);
-				}
-			}
-			return found;
-		}
-
 		/// <summary>The first enabled collider on the mask's layers that the segment crosses, or none.</summary>
 		public static RaycastHit2D Linecast(Vector2 start, Vector2 end, int layerMask)
 		{
 			RaycastHit2D hit = new RaycastHit2D();
 			float nearest = float.MaxValue;
-			foreach (Collider2D collider in Colliders())
+			foreach (Collider2D collider in Engine.Enabled<Collider2D>())
 			{
 				if ((layerMask & (1 << collider.gameObject.layer)) == 0) continue;
 				float t = Crossing(start, end, collider.Min, collider.Max);
@@ -95,7 +80,7 @@ namespace UnityEngine
 		/// <summary>Sends OnTriggerEnter2D / OnTriggerExit2D for overlapping pairs of which one is a trigger.</summary>
 		internal static void UpdateTriggers()
 		{
-			List<Collider2D> colliders = Colliders();
+			List<Collider2D> colliders = Engine.Enabled<Collider2D>();
 			HashSet<KeyValuePair<Collider2D, Collider2D>> now = new HashSet<KeyValuePair<Collider2D, Collider2D>>();
 			for (int i = 0; i < colliders.Count; i++)
 			{
