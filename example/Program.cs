@@ -125,7 +125,7 @@ public class Game
         }
     }
 
-    /// <summary>Prints each active canvas with its active texts and images, then the sprites and cameras.</summary>
+    /// <summary>Prints each active canvas with its active texts and images, then the sprites, particles and cameras.</summary>
     public static void Show()
     {
         foreach (GameObject go in Engine.Objects)
@@ -146,13 +146,27 @@ public class Game
             }
             if (sprite != null)
             {
-                Console.WriteLine("sprite " + go.name + " " + (Vector2)go.transform.position + " " + sprite.color);
+                Console.WriteLine("sprite " + go.name + " " + (Vector2)go.transform.position + " " + sprite.color + Rotation(go.transform));
+            }
+            if (go.GetComponent<ParticleSystem>() != null)
+            {
+                Console.WriteLine("particles " + go.name + " " + (Vector2)go.transform.position);
             }
             if (camera != null)
             {
                 Console.WriteLine("camera " + go.name + " " + (Vector2)go.transform.position + string.Format(CultureInfo.InvariantCulture, " size {0:0.0}", camera.orthographicSize));
             }
         }
+    }
+
+    static string Place(Transform transform)
+    {
+        return " at " + ((RectTransform)transform).anchoredPosition + Rotation(transform);
+    }
+
+    static string Rotation(Transform transform)
+    {
+        return string.Format(CultureInfo.InvariantCulture, " rotation {0:0.0}", transform.eulerAngles.z);
     }
 
     static void ShowUi(Transform parent)
@@ -168,11 +182,11 @@ public class Game
             Image image = child.GetComponent<Image>();
             if (text != null && text.enabled)
             {
-                Console.WriteLine("  text " + child.name + ": " + text.text.Replace("\n", " / "));
+                Console.WriteLine("  text " + child.name + ": " + text.text.Replace("\n", " / ") + " " + text.color + Place(child.transform));
             }
             if (image != null && image.enabled)
             {
-                Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "  image {0} fill {1:0.00} {2}", child.name, image.fillAmount, image.color));
+                Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "  image {0} fill {1:0.00} {2}", child.name, image.fillAmount, image.color) + Place(child.transform));
             }
             ShowUi(child.transform);
         }

@@ -89,6 +89,8 @@ public class ScreenFade : MonoBehaviour
         if (1.0f - fadeImage.color.a <= Mathf.Epsilon)
         {
             fadeImage.color = Color.black;
+            origFadeColor = Color.black;
+            fadeTimer = fadeDuration;
             currentState = fadeOutThenIn ? FadeState.FadeIn : FadeState.Idle;
 
             if (hideAfterFade && currentState == FadeState.Idle)

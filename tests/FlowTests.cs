@@ -49,6 +49,14 @@ public class FlowTests
         Assert.InRange(camera.orthographicSize, 40f, 60f);
         play.Run("wait 2.3");
         Assert.True(ScreenFade.CurrentState != ScreenFade.FadeState.Idle);
+        Image fade = Play.Find("ScreenFade").GetComponent<Image>();
+        while (ScreenFade.CurrentState == ScreenFade.FadeState.FadeOut)
+        {
+            play.Run("wait 0");
+        }
+        play.Run("wait 0.1");
+        Assert.Equal(ScreenFade.FadeState.FadeIn, ScreenFade.CurrentState);
+        Assert.InRange(fade.color.a, 0.3f, 0.8f);
         play.Run("wait 0.3");
         Assert.True(Play.InState<GameStateDayAdventure>());
         Assert.Equal(7.5f, camera.orthographicSize);
