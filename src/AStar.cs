@@ -45,6 +45,9 @@ static class AStar
 					if (!openList.Contains(neighbour))
 					{
 						openList.Add(neighbour);
+                    }
+                    else
+                    {
                         openList.UpdateItem(neighbour);
                     }
 				}

@@ -119,6 +119,7 @@ public class GameStateDayAdventure : StateSingleton<GameStateDayAdventure>, IFSM
         if (Singleton<GameManager>.Instance.IsEarlyGameOver())
         {
             Singleton<GameManager>.Instance.fsmGameState.SetState(GameStateEarlyGameOver.Instance);
+            return;
         }
 
         // Both timers fall by real frame time, so for example an adventureDuration of 60 ends the
@@ -196,6 +197,7 @@ public class GameStateDayRetreat : StateSingleton<GameStateDayRetreat>, IFSMStat
         if (Singleton<GameManager>.Instance.IsEarlyGameOver())
         {
             Singleton<GameManager>.Instance.fsmGameState.SetState(GameStateEarlyGameOver.Instance);
+            return;
         }
 
 

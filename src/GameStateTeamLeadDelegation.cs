@@ -22,7 +22,7 @@ public class GameStateTeamLeadDelegation : StateSingleton<GameStateTeamLeadDeleg
         }
         else
         {
-            inputDevice = InputManager.Devices[0];
+            inputDevice = InputManager.Devices.Count > 0 ? InputManager.Devices[0] : null;
         }
 
         SelectPlayer(Singleton<PlayerManager>.Instance.currentLeader);

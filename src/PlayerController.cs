@@ -281,7 +281,6 @@ public class PlayerController : MovingObject
 		if (sprayPaintMarkerPrefab == null)
 		{
 			Debug.Log("No spray paint marker prefab assigned");
-			return;
 		}
 		else
 		{
@@ -1115,7 +1114,7 @@ void UpdateHunger ()
 		float angle = Mathf.Atan2(sideTransform.y, sideTransform.x) * Mathf.Rad2Deg - 90;
 		transform.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
 		
-		transform.Translate(sideTransform * Time.deltaTime * moveSpeed);
+		transform.Translate(sideTransform * Time.deltaTime * moveSpeed, Space.World);
 		
 		animator.SetFloat("Speed", sideTransform.sqrMagnitude > (0.05f * 0.05f) ? 1f : 0f);
 	}

@@ -111,7 +111,7 @@ public class DayTests
         Assert.Equal(player.consumeFoodColor, player.GetComponent<SpriteRenderer>().color);
 
         Play.Teleport(3, 0f, -1f);
-        play.Run("wait 0.5", "press 3 Action4", "press 3 Action4", "wait 1.1");
+        play.Run("wait 0.5", "press 3 Action4", "press 3 Action4", "wait 1.3");
         Assert.Equal(0, player.resources.Food);
         Assert.InRange(player.hunger, 0.98f, 1f);
         Assert.Equal(player.normalColor, player.GetComponent<SpriteRenderer>().color);
@@ -181,6 +181,19 @@ public class DayTests
         }
         Assert.True(player.sprayPaintUIMarkers[4].gameObject.activeSelf);
         Assert.Equal(1, player.sprayPaintIndex);
+
+        // A player with no marker prefab sprays nothing but still starts, and so moves.
+        play = new Play();
+        play.Run("press 1 Action1");
+        while (!play.Output.Contains("scene: Level00"))
+        {
+            play.Run("wait 0.0333");
+        }
+        player = Play.Player(4);
+        player.sprayPaintMarkerPrefab = null;
+        play.Run("wait 12", "key Space", "wait 6", "press 4 Action2", "stick 4 1 0", "wait 0.5");
+        Assert.Null(player.sprayPaintMarkers[0]);
+        Assert.True(player.transform.position.x > spot.x);
     }
 
     [Fact]

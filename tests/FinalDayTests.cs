@@ -36,6 +36,10 @@ public class FinalDayTests
         Assert.Equal("CLEAN\n<color=red>VOTED OUT</color>", UIController.Instance.outroVoteStatusP2Text.text);
         Assert.Equal("CLEAN", UIController.Instance.outroVoteStatusP1Text.text);
         Assert.True(Play.InState<GameStateMoveToHelicopter>());
+        // Player 1 walks straight at the helicopter.
+        Vector3 walked = Play.Player(1).transform.position - game.finalDayPlayer1Transform.position;
+        Vector3 way = game.finalDayHelicopterTransform.position - game.finalDayPlayer1Transform.position;
+        Assert.Equal(way.x / way.y, walked.x / walked.y, 3);
 
         play.Run("wait 2");
         Assert.True(Play.Player(1).transform.position.y > 32f);

@@ -213,6 +213,13 @@ public class NightTests
         Assert.Equal(1, Play.Player(3).resources.Food);
         Assert.Equal(0.3f, Play.Player(3).hunger, 3);
         Assert.Equal(10, ZombieManager.Instance.zombies.Count);
+
+        // With no pads connected, the next rationing still starts.
+        play.ToVote();
+        play.Run("press 1 Menu", "press 2 Menu", "press 3 Menu", "press 4 Menu", "wait 0.6");
+        InControl.InputManager.Devices.Clear();
+        play.Run("wait 3.4");
+        Assert.True(Play.InState<GameStateTeamLeadDelegation>());
     }
 
     [Fact]

@@ -113,6 +113,13 @@ public class ZombieTests
         }
         // The shortest way: round the west end, (-8, 8).
         Assert.Equal(8f + 4f * (float)Math.Sqrt(2), length, 3);
+
+        // A node reached again more cheaply moves up the open list: the shortest way round the
+        // south end of the house wall, (-7, -5), is six steps across or up and six diagonals.
+        path = null;
+        Nav2D.Instance.FindPath(new Vector2(-13f, -6f), new Vector2(-2f, 1f), (found, success) => path = found);
+        Until(play, () => path != null, 1f);
+        Assert.Equal(6f + 6f * (float)Math.Sqrt(2), Enumerable.Range(1, path.Length - 1).Sum(i => Vector2.Distance(path[i - 1], path[i])), 3);
     }
 
     [Fact]

@@ -179,6 +179,12 @@ namespace UnityEngine
 		}
 	}
 
+	public enum Space
+	{
+		World,
+		Self
+	}
+
 	public class Transform : Component
 	{
 		internal Vector3 localPositionValue;
@@ -240,6 +246,8 @@ namespace UnityEngine
 
 		/// <summary>Moves in the object's own frame, as Unity's default Space.Self.</summary>
 		public void Translate(Vector3 translation) { position = position + Quaternion.Rotate(worldAngle, translation); }
+
+		public void Translate(Vector3 translation, Space relativeTo) { position = position + (relativeTo == Space.World ? translation : Quaternion.Rotate(worldAngle, translation)); }
 
 		/// <summary>Finds a descendant by a path of names such as "a/b", inactive ones included.</summary>
 		public Transform Find(string path)
