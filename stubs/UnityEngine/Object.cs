@@ -245,7 +245,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>Moves in the object's own frame, as Unity's default Space.Self.</summary>
-		public void Translate(Vector3 translation) { position = position + Quaternion.Rotate(worldAngle, translation); }
+		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
 
 		public void Translate(Vector3 translation, Space relativeTo) { position = position + (relativeTo == Space.World ? translation : Quaternion.Rotate(worldAngle, translation)); }
 
