@@ -122,11 +122,11 @@ public class GameStateTeamLeadDelegation : StateSingleton<GameStateTeamLeadDeleg
 
     private void MoveResourceSelector(int amount)
     {
-        int newAmount = Mathf.Clamp(Singleton<GameManager>.Instance.resourceDelegationSelectedResource + amount, 0, 1);
-        if (newAmount == Singleton<GameManager>.Instance.resourceDelegationSelectedResource) return;
+        int newSelectedResource = Mathf.Clamp(Singleton<GameManager>.Instance.resourceDelegationSelectedResource + amount, 0, 1);
+        if (newSelectedResource == Singleton<GameManager>.Instance.resourceDelegationSelectedResource) return;
 
         AudioManager.PlayClip(Singleton<AudioManager>.Instance.rationChangeResourceClip, 0.1f);
-        Singleton<GameManager>.Instance.resourceDelegationSelectedResource = newAmount;
+        Singleton<GameManager>.Instance.resourceDelegationSelectedResource = newSelectedResource;
     }
 
     private void UpdateResourceValue(int amount)

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class GameStateTransitionToNight : StateSingleton<GameStateTransitionToNight>, IFSMState<GameManager>
 {
-    float tempTime;
+    float introVoteTime;
 
     public void Enter()
     {
@@ -18,12 +18,12 @@ public class GameStateTransitionToNight : StateSingleton<GameStateTransitionToNi
 
         if (Singleton<GameManager>.Instance.currentDay == 1)
         {
-            tempTime = Singleton<UIController>.Instance.introVoteDuration;
+            introVoteTime = Singleton<UIController>.Instance.introVoteDuration;
             Singleton<UIController>.Instance.ShowIntroVote(true);
         }
         else
         {
-            tempTime = 0f;
+            introVoteTime = 0f;
         }
     }
 
@@ -57,10 +57,10 @@ public class GameStateTransitionToNight : StateSingleton<GameStateTransitionToNi
 
     public void Update()
     {
-        tempTime -= Time.deltaTime;
-        Singleton<UIController>.Instance.SetAdventureTime(tempTime);
+        introVoteTime -= Time.deltaTime;
+        Singleton<UIController>.Instance.SetAdventureTime(introVoteTime);
 
-        if (tempTime <= 0f)
+        if (introVoteTime <= 0f)
         {
             // with more than two players remaining, everyone votes
             if (Singleton<PlayerManager>.Instance.PlayersRemaining() > 2)

@@ -219,7 +219,7 @@ public class PlayerController : MovingObject
 		// Setup child components
 		hungerBar = hudPanel.transform.FindChild("HungerBG/HungerBar").GetComponent<Image>();
 		hungerRecentBar = hudPanel.transform.FindChild("HungerBG/HungerRecent").GetComponent<Image>();
-		rationHungerBar = transform.FindChild("PlayerCanvas/HungerBG/HungerBar").GetComponent<Image>();;
+		rationHungerBar = transform.FindChild("PlayerCanvas/HungerBG/HungerBar").GetComponent<Image>();
 		rationHungerRecentBar = transform.FindChild("PlayerCanvas/HungerBG/HungerRecent").GetComponent<Image>();
 		passedOutIndicator = transform.FindChild("PlayerCanvas/PassedOut").GetComponent<Image>();
 		passedOutFilledIndicator = transform.FindChild("PlayerCanvas/PassedOut/PassedOutFilled").GetComponent<Image>();
@@ -850,17 +850,17 @@ void UpdateHunger ()
 				break;
 		}
 		
-		Vector2 vector = new Vector2(xMove, yMove) * (speed / moveTime);
+		Vector2 movement = new Vector2(xMove, yMove) * (speed / moveTime);
 
 		// Rotation
-		if (vector != Vector2.zero)
+		if (movement != Vector2.zero)
 		{
-			float angle = Mathf.Atan2(vector.y, vector.x) * Mathf.Rad2Deg - 90;
+			float angle = Mathf.Atan2(movement.y, movement.x) * Mathf.Rad2Deg - 90;
 			transform.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
 		}
 		
-		AttemptMove (vector.x, vector.y);
-		animator.SetFloat ("Speed", vector.sqrMagnitude > 0.0f ? 1 : 0);
+		AttemptMove (movement.x, movement.y);
+		animator.SetFloat ("Speed", movement.sqrMagnitude > 0.0f ? 1 : 0);
 	}
 
 	protected override void AttemptMove (float xDir, float yDir)
@@ -1109,13 +1109,13 @@ void UpdateHunger ()
 
 	public void MoveTo(Transform destination, float moveSpeed)
 	{
-		Vector3 sideTransform = destination.position - transform.position;
+		Vector3 toDestination = destination.position - transform.position;
 		
-		float angle = Mathf.Atan2(sideTransform.y, sideTransform.x) * Mathf.Rad2Deg - 90;
+		float angle = Mathf.Atan2(toDestination.y, toDestination.x) * Mathf.Rad2Deg - 90;
 		transform.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
 		
-		transform.Translate(sideTransform * Time.deltaTime * moveSpeed, Space.World);
+		transform.Translate(toDestination * Time.deltaTime * moveSpeed, Space.World);
 		
-		animator.SetFloat("Speed", sideTransform.sqrMagnitude > (0.05f * 0.05f) ? 1f : 0f);
+		animator.SetFloat("Speed", toDestination.sqrMagnitude > (0.05f * 0.05f) ? 1f : 0f);
 	}
 }

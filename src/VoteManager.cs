@@ -121,9 +121,9 @@ public class VoteManager : Singleton<VoteManager>
             }
         }
 
-        var lastVotePercent = highestVoteCount / (float)maxVotes;
+        var highestVoteFraction = highestVoteCount / (float)maxVotes;
 
-        return lastVotePercent > 0.5f;
+        return highestVoteFraction > 0.5f;
     }
 
     /// <summary>
@@ -142,7 +142,7 @@ public class VoteManager : Singleton<VoteManager>
         var allVotes = playerVotes.Values.ToArray();
 
         var highestVoteCount = 0;
-        var playerIndexWithHighestVoteCount = 0;
+        var playerNumberWithHighestVoteCount = 0;
         var totalVoteCount = 0;
         var numPlayersAtHighVoteCount = 0; 
         
@@ -160,7 +160,7 @@ public class VoteManager : Singleton<VoteManager>
             if (voteCounters[allVotes[i]] > highestVoteCount)
             {
                 highestVoteCount = voteCounters[allVotes[i]];
-                playerIndexWithHighestVoteCount = allVotes[i];
+                playerNumberWithHighestVoteCount = allVotes[i];
                 numPlayersAtHighVoteCount = 1;
             }
             else if (voteCounters[allVotes[i]] == highestVoteCount)
@@ -175,16 +175,16 @@ public class VoteManager : Singleton<VoteManager>
             return NoVote;
         }
 
-        var lastVotePercent = highestVoteCount / (float)totalVoteCount;
+        var highestVoteFraction = highestVoteCount / (float)totalVoteCount;
 
         if (highestVoteCount == 0 ||
             numPlayersAtHighVoteCount == 0 ||
-            playerIndexWithHighestVoteCount == SleepVote ||
-            lastVotePercent <= 0.5f)
+            playerNumberWithHighestVoteCount == SleepVote ||
+            highestVoteFraction <= 0.5f)
         {
             return NoVote;
         }
 
-        return playerIndexWithHighestVoteCount;
+        return playerNumberWithHighestVoteCount;
     }
 }
