@@ -230,13 +230,13 @@ public class ZombieAIController : MovingObject {
         // speed of 2 with Speed at 0 sets it to 1 once.
         if (animator != null)
         {
-            bool animSpeed = animator.GetFloat( "Speed" ) > 0.0f;
+            bool animatorMoving = animator.GetFloat( "Speed" ) > 0.0f;
 
-            if (navAgent.currentSpeed > 0.0f && animSpeed == false)
+            if (navAgent.currentSpeed > 0.0f && animatorMoving == false)
             {
                 animator.SetFloat( "Speed", 1.0f );
             }
-            else if (navAgent.currentSpeed == 0.0f && animSpeed == true)
+            else if (navAgent.currentSpeed == 0.0f && animatorMoving == true)
             {
                 animator.SetFloat( "Speed", 0.0f );
             }
@@ -397,8 +397,7 @@ public class ZombieAIController : MovingObject {
 
             // Random.value lies in 0–1, so with a detection chance of 0.5 about half of the rolls
             // detect.
-            float random = Random.value;
-            bool detected = ( random <= feedPlayerDetectionChance );
+            bool detected = ( Random.value <= feedPlayerDetectionChance );
 
             if (!detected)
             {
@@ -495,10 +494,9 @@ public class ZombieAIController : MovingObject {
                 soundPlaybackTimer = soundPlaybackLimit;
             }
 
-            float random = Random.value;
             // With swingAttackChance 0.75, about three attacks in four are swings and the rest are
             // lunges.
-            if (random <= swingAttackChance)
+            if (Random.value <= swingAttackChance)
             {
                 SetState( ZombieAIState.SwingAttack );
             }
