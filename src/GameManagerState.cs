@@ -173,7 +173,7 @@ public class GameStateDayRetreat : StateSingleton<GameStateDayRetreat>, IFSMStat
     /// changes over the retreat.
     /// </summary>
     static Color nightMaskStartColor = new Color(1f, 1f, 1f, 0f);
-    static Color nightMaskEndColor = new Color(1f, 1f, 1f, 1f);
+    static Color nightMaskEndColor = Color.white;
 
     public void Enter()
     {
@@ -732,11 +732,11 @@ public class GameStateNextDayNotification : StateSingleton<GameStateNextDayNotif
         Singleton<PlayerManager>.Instance.AddToAllHunger(Singleton<PlayerManager>.Instance.nightlyHungerPenalty);
         Singleton<PlayerManager>.Instance.ResetIncapacitatedState();
         // The night mask is cleared to fully transparent for the new day.
-        Singleton<GameManager>.Instance.SetNightTimeMaskColor(new Color(0f, 0f, 0f, 0f));
+        Singleton<GameManager>.Instance.SetNightTimeMaskColor(Color.clear);
 
         // Days 1 to 5 are regular days; after day 5, currentDay becomes 6 and SetState is called
         // from inside Enter.
-        if (Singleton<GameManager>.Instance.currentDay < 6)
+        if (Singleton<GameManager>.Instance.currentDay < GameManager.maxDays)
         {
             Singleton<PlayerManager>.Instance.MovePlayersToStartPosition();
             Singleton<UIController>.Instance.ShowNextDayNotification(true, Singleton<GameManager>.Instance.DaysRemaining());
@@ -754,7 +754,7 @@ public class GameStateNextDayNotification : StateSingleton<GameStateNextDayNotif
         Singleton<UIController>.Instance.SetAdventureTime(notificationTime);
 
         // The same day-6 test as in Enter, so only regular days move on to team-lead delegation.
-        if (notificationTime <= 0f && Singleton<GameManager>.Instance.currentDay < 6)
+        if (notificationTime <= 0f && Singleton<GameManager>.Instance.currentDay < GameManager.maxDays)
         {
             Singleton<GameManager>.Instance.fsmGameState.SetState(GameStateTeamLeadDelegation.Instance);
         }        

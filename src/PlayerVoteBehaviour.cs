@@ -54,7 +54,7 @@ public class PlayerVoteBehaviour : MonoBehaviour
 		{
 			if (Singleton<GameManager>.Instance.InNightVoteState())
 			{
-				CastVote(playerController.playerNumber, 99);
+				CastVote(playerController.playerNumber, VoteManager.SleepVote);
 			}
 			else if (Singleton<GameManager>.Instance.InFinalVoteState())
 			{
@@ -74,11 +74,11 @@ public class PlayerVoteBehaviour : MonoBehaviour
 	public void SetVoteStatus(int playerNumber)
 	{
 		Debug.Log("Setting " + this.name + " vote color to: " + playerNumber.ToString());
-		if (playerNumber == 0)
+		if (playerNumber == VoteManager.NoVote)
 		{
 			statusImage.color = Color.white;
 		}
-		else if (playerNumber == 99)
+		else if (playerNumber == VoteManager.SleepVote)
 		{
 			statusImage.color = Color.black;
 		}
