@@ -5,7 +5,7 @@ using Xunit;
 public class StartTests
 {
     [Fact]
-    public void MainMenuToDayOneAsTheStartIssueTypesIt()
+    public void MainMenuToDayOneAsTheReadmeTypesIt()
     {
         Play play = new Play();
         string printed = play.Run("press 1 Action1", "wait 1", "show");
